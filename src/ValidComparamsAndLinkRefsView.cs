@@ -68,8 +68,8 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 			// in the variant's data pool; zero or several leave the view empty.
 			if (protocol == null && functionalGroup == null && variant != null)
 			{
-				OpBuildDiagLayerDataPoolView opDataPoolView = new OpBuildDiagLayerDataPoolView();
-				DiagLayerDataPoolView dataPoolView = opDataPoolView.CreateDiagLayerDataPoolView(variant);
+				OpBuildIdrefDiagLayerDataPoolView opDataPoolView = new OpBuildIdrefDiagLayerDataPoolView();
+				IdrefDiagLayerDataPoolView dataPoolView = opDataPoolView.CreateIdrefDiagLayerDataPoolView(variant);
 				int nrOfProtocols = 0;
 				foreach (KeyValuePair<string, VDiagLayer> kvpIt in dataPoolView)
 				{
