@@ -7,7 +7,7 @@ using Xunit;
 namespace ODXLinkTargetViews.Tests
 {
     /// <summary>
-    /// One test per job of shared/jobs.md, through the builders as a caller uses them.
+    /// One test per job of the library, through the builders as a caller uses them.
     /// </summary>
     public class JobTests
     {
