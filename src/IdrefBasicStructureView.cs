@@ -202,10 +202,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 					VBaseVariantRef baseVarRef = parentRef as VBaseVariantRef ;
 					if ( ( baseVarRef != null ) && baseVarRef.HasBaseVariant() )
 					{
-						// Sibling ECU variants of the same base variant are added before the base
-						// variant's own, so for the same ID a sibling's entry wins.
-						InheritFromOtherEcuVariants(baseVarRef.GetBaseVariant(), iEcuVariant);
+						// The base variant is added before the sibling ECU variants of the same base
+						// variant, so for the same ID the base variant's entry wins.
 						InheritFromBaseVariant( baseVarRef.GetBaseVariant() );
+						InheritFromOtherEcuVariants(baseVarRef.GetBaseVariant(), iEcuVariant);
 					}
 				}
 

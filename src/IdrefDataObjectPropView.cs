@@ -229,19 +229,19 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             {
                 VParentRefCollection oParentRefs = iEcuVariant.ParentRefCollection();
 
-                // For each base variant parent the sibling ECU variants are added before the base
-                // variant itself. On an ID clash a sibling's entry wins over the base variant's.
+                // For each base variant parent the base variant is added before the sibling ECU
+                // variants. On an ID clash the base variant's entry wins over a sibling's.
                 foreach (VParentRef oPaRef in oParentRefs)
                 {
                     var oBveRef = oPaRef as VBaseVariantRef;
                     if (oBveRef != null && oBveRef.HasBaseVariant())
                     { 
+                        this.InheritFromBaseVariant(oBveRef.GetBaseVariant());
+
                         // Siblings contribute only their own declared properties through
                         // InheritFromOwn, not what they inherit. This keeps the walk from
                         // recursing back into this ECU variant.
                         this.InheritFromOtherEcuVariants(oBveRef.GetBaseVariant(), iEcuVariant);
-
-                        this.InheritFromBaseVariant(oBveRef.GetBaseVariant());
                     }
                 }
 

@@ -223,18 +223,18 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             {
                 VParentRefCollection oParentRefs = iEcuVariant.ParentRefCollection();
 
-                // Siblings are added before the base variant, so on an ID clash a sibling ECU
-                // variant's entry wins over the base variant's.
+                // The base variant is added before the siblings, so on an ID clash the base
+                // variant's entry wins over a sibling ECU variant's.
                 foreach (VParentRef oPaRef in oParentRefs)
                 {
                     var oBveRef = oPaRef as VBaseVariantRef;
                     if (oBveRef != null && oBveRef.HasBaseVariant())
                     { 
+                        this.InheritFromBaseVariant(oBveRef.GetBaseVariant());
+
                         // Siblings contribute only their own declared services and jobs, which
                         // avoids recursing back into this ECU variant.
                         this.InheritFromOtherEcuVariants(oBveRef.GetBaseVariant(), iEcuVariant);
-
-                        this.InheritFromBaseVariant(oBveRef.GetBaseVariant());
                     }
                 }
 

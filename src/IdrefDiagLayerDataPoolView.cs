@@ -230,11 +230,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                     if ((parentRefBaseVariant != null) &&
                         (parentRefBaseVariant.HasBaseVariant()))
                     {
-                        // Sibling ECU variants of the same base variant are added before the base
-                        // variant's view. For the same ID, a sibling therefore wins over anything
-                        // reached through the base variant.
-                        InheritFromOtherEcuVariants(parentRefBaseVariant.GetBaseVariant(), iEcuVariant);
+                        // The base variant's view is added before the sibling ECU variants of the
+                        // same base variant. For the same ID, anything reached through the base
+                        // variant therefore wins over a sibling.
                         InheritFromBaseVariant(parentRefBaseVariant.GetBaseVariant());
+                        InheritFromOtherEcuVariants(parentRefBaseVariant.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

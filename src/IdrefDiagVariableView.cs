@@ -181,11 +181,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                     if ((parentRefBaseVariant != null) &&
                         (parentRefBaseVariant.HasBaseVariant()))
                     {
-                        // Variables of sibling ECU variants are added before those of the base
-                        // variant. A sibling's variable therefore wins over a base-variant
+                        // Variables of the base variant are added before those of sibling ECU
+                        // variants. A base-variant variable therefore wins over a sibling's
                         // variable with the same ID.
-                        InheritFromOtherEcuVariants(parentRefBaseVariant.GetBaseVariant(), iEcuVariant);
                         InheritFromBaseVariant(parentRefBaseVariant.GetBaseVariant());
+                        InheritFromOtherEcuVariants(parentRefBaseVariant.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

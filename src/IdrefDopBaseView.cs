@@ -214,9 +214,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                     var oBveRef = oPaRef as VBaseVariantRef;
                     if (oBveRef != null && oBveRef.HasBaseVariant())
                     {
-                        this.InheritFromOtherEcuVariants(oBveRef.GetBaseVariant(), iEcuVariant);
-
                         this.InheritFromBaseVariant(oBveRef.GetBaseVariant());
+
+                        this.InheritFromOtherEcuVariants(oBveRef.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

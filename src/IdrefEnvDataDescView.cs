@@ -152,11 +152,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
           VBaseVariantRef baseVariantRef = (parentRef as VBaseVariantRef);
           if ((baseVariantRef != null) && (baseVariantRef.HasBaseVariant()))
           {
-            // Sibling ECU variants are added before the base variant. On a duplicate ID, an entry
-            // from a sibling therefore hides the base variant's entry.
+            // The base variant is added before sibling ECU variants. On a duplicate ID, the base
+            // variant's entry therefore hides an entry from a sibling.
             VBaseVariant baseVariant = (baseVariantRef as VBaseVariantRef).GetBaseVariant();
-            InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
             InheritFromBaseVariant(baseVariant);
+            InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
           }
         }
         foreach (VParentRef parentRef in parentRefCollection)

@@ -149,11 +149,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
           VBaseVariantRef baseVariantRef = (parentRef as VBaseVariantRef);
           if ((baseVariantRef != null) && (baseVariantRef.HasBaseVariant()))
           {
-            // Siblings go in before the base variant. On a duplicate ID, a sibling's entry
-            // therefore hides the base variant's entry.
+            // The base variant goes in before the siblings. On a duplicate ID, the base variant's
+            // entry therefore hides a sibling's entry.
             VBaseVariant baseVariant = (baseVariantRef as VBaseVariantRef).GetBaseVariant();
-            InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
             InheritFromBaseVariant(baseVariant);
+            InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
           }
         }
         foreach (VParentRef parentRef in parentRefCollection)

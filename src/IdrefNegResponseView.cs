@@ -267,12 +267,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 
 					if ((refBaseVariant != null) && refBaseVariant.HasBaseVariant())
 					{
-						// Sibling ECU-VARIANTs of the same BASE-VARIANT are added before the base
-						// variant's hierarchy. On an ID clash a sibling's response therefore wins
-						// over the base variant's.
-						InheritFromOtherEcuVariants(refBaseVariant.GetBaseVariant(), iEcuVariant);
-
+						// The base variant's hierarchy is added before sibling ECU-VARIANTs of the
+						// same BASE-VARIANT. On an ID clash the base variant's response therefore
+						// wins over a sibling's.
 						InheritFromBaseVariant(refBaseVariant.GetBaseVariant());
+
+						InheritFromOtherEcuVariants(refBaseVariant.GetBaseVariant(), iEcuVariant);
 					}
 				}
             

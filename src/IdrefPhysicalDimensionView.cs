@@ -215,11 +215,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 					VBaseVariantRef baseVarRef = parentRef as VBaseVariantRef ;
 					if ( ( baseVarRef != null ) && baseVarRef.HasBaseVariant() )
 					{
-						// Own dimensions of sibling ECU variants of the same base variant are
-						// added before the base variant's own, so for the same ID a sibling's
-						// entry wins over the base variant's.
-						InheritFromOtherEcuVariants( baseVarRef.GetBaseVariant(), iEcuVariant );
+						// The base variant's dimensions are added before the own dimensions of
+						// sibling ECU variants of the same base variant, so for the same ID the
+						// base variant's entry wins over a sibling's.
 						InheritFromBaseVariant( baseVarRef.GetBaseVariant() );
+						InheritFromOtherEcuVariants( baseVarRef.GetBaseVariant(), iEcuVariant );
 					}
 				}
 

@@ -158,7 +158,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 
         /// <summary>
         /// An ECU variant also sees the responses of sibling ECU variants under the same base
-        /// variant, added before the base variant's own view.
+        /// variant, added after the base variant's own view.
         /// </summary>
         public IdrefPosResponseView(VEcuVariant iEcuVariant, bool iAddImportObjects)
         {
@@ -175,11 +175,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                     VBaseVariantRef lBaseVariantRef = lParentRef as VBaseVariantRef;
                     if (lBaseVariantRef != null && lBaseVariantRef.HasBaseVariant())
                     {
-                        // Siblings are added before the base variant, so a sibling's response
-                        // takes precedence over an inherited one with the same ID. Only the
+                        // The base variant is added before the siblings, so an inherited response
+                        // takes precedence over a sibling's with the same ID. Only the
                         // siblings' own responses are taken, not what they inherit.
-                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                         InheritFromBaseVariant(lBaseVariantRef.GetBaseVariant());
+                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

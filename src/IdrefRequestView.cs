@@ -163,11 +163,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                     VBaseVariantRef lBaseVariantRef = lParentRef as VBaseVariantRef;
                     if (lBaseVariantRef != null && lBaseVariantRef.HasBaseVariant())
                     {
-                        // Sibling ECU variants under the same base variant are added before the
-                        // base variant, so a sibling's own request wins over an inherited one with
+                        // The base variant is added before sibling ECU variants under the same
+                        // base variant, so an inherited request wins over a sibling's own one with
                         // the same ID.
-                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                         InheritFromBaseVariant(lBaseVariantRef.GetBaseVariant());
+                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

@@ -242,14 +242,14 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 
                     if ((lBaseVariantRef != null) && (lBaseVariantRef.HasBaseVariant()))
                     {
-                        // Rows of the sibling ECU variants under the same base variant go in
-                        // before the base variant's own view. On an id clash they therefore shadow
-                        // rows from the base variant and from everything the base variant
-                        // inherits.
-                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
-                        // Runs after the siblings and after this variant's own rows. So the base
-                        // variant only adds ids that are not yet present.
+                        // Runs after this variant's own rows. So the base variant only adds ids
+                        // that are not yet present.
                         InheritFromBaseVariant(lBaseVariantRef.GetBaseVariant());
+                        // Rows of the sibling ECU variants under the same base variant go in
+                        // after the base variant's own view. On an id clash rows from the base
+                        // variant and from everything the base variant inherits therefore shadow
+                        // them.
+                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

@@ -238,13 +238,13 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 
                     if ((lBaseVariantRef != null) && (lBaseVariantRef.HasBaseVariant()))
                     {
-                        // Tables of the sibling ECU variants under the same base variant go in
-                        // before the base variant's view, so on an id clash they shadow the base
-                        // variant's tables.
-                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
-                        // Runs after the siblings and after own tables, so the base variant only
-                        // adds ids that are not yet present.
+                        // Runs after own tables, so the base variant only adds ids that are not
+                        // yet present.
                         InheritFromBaseVariant(lBaseVariantRef.GetBaseVariant());
+                        // Tables of the sibling ECU variants under the same base variant go in
+                        // after the base variant's view, so on an id clash the base variant's
+                        // tables shadow them.
+                        InheritFromOtherEcuVariants(lBaseVariantRef.GetBaseVariant(), iEcuVariant);
                     }
                 }
 

@@ -161,11 +161,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
                 foreach (VParentRef p in pc) {
                     VBaseVariantRef bvr = p as VBaseVariantRef;
                     if (bvr != null && bvr.HasBaseVariant()) {
-                        // Sibling variants of the same base variant are merged before the base
-                        // variant itself, so a sibling's unit beats the base variant's on an ID
+                        // The base variant itself is merged before sibling variants of the same
+                        // base variant, so the base variant's unit beats a sibling's on an ID
                         // clash.
-                        InheritFromOtherEcuVariants(bvr.GetBaseVariant(), iEcuVariant);
                         InheritFromBaseVariant(bvr.GetBaseVariant());
+                        InheritFromOtherEcuVariants(bvr.GetBaseVariant(), iEcuVariant);
                     }
                 }
                 foreach (VParentRef p in pc) {

@@ -157,10 +157,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
                 foreach (VParentRef p in pc) {
                     VBaseVariantRef bvr = p as VBaseVariantRef;
                     if (bvr != null && bvr.HasBaseVariant()) {
-                        // Siblings of the same base variant are merged before the base variant, so
-                        // a sibling's group wins on an ID clash.
-                        InheritFromOtherEcuVariants(bvr.GetBaseVariant(), iEcuVariant);
+                        // The base variant is merged before its siblings, so the base variant's
+                        // group wins on an ID clash.
                         InheritFromBaseVariant(bvr.GetBaseVariant());
+                        InheritFromOtherEcuVariants(bvr.GetBaseVariant(), iEcuVariant);
                     }
                 }
                 foreach (VParentRef p in pc) {

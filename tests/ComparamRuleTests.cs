@@ -60,6 +60,21 @@ namespace ODXLinkTargetViews.Tests
 
             Assert.Same(inheritedRef3, view.GetValue(doc.Cp[3]));
             Assert.True(view.Contains(doc.Cp[4], null));
+
+            // seen from an ECU variant, the base variant's pool comes before a sibling's service
+            var ev = new VEcuVariant("EV", "EV");
+            var ev2 = new VEcuVariant("EV2", "EV2");
+            var evService = new VDiagService("EV.Read", "Read");
+            var siblingService = new VDiagService("EV2.Read", "Read");
+            foreach (VEcuVariant variant in new[] { ev, ev2 })
+            {
+                doc.Container.DiagLayerCollection().Add(variant);
+                variant.ParentRefCollection().Add(new VBaseVariantRef("BV"));
+            }
+            ev.DiagCommProxyCollection().Add(evService);
+            ev2.DiagCommProxyCollection().Add(siblingService);
+            ComparamDoc.Ref(siblingService.ComparamRefCollection(), "CP3");
+            Assert.Same(inheritedRef3, new OpBuildValidComparamsAndRefsView(evService).CreateComparamsAndRefsView(ev).GetValue(doc.Cp[3]));
         }
 
         [Fact]

@@ -43,8 +43,8 @@ namespace ODXLinkTargetViews.Tests
                 layer.ParentRefCollection().Add(new VEcuSharedDataRef(shared.GetId()));
                 Clash("import", layer, shared, doc.Lib);
             }
-            // a sibling ECU variant's entry over the base variant's
-            Clash("sibling", doc.Ev1, doc.Ev2, doc.Bv);
+            // the base variant's entry over a sibling ECU variant's
+            Clash("sibling", doc.Ev1, doc.Bv, doc.Ev2);
             if (!kind.SkipsProtocolOwn)
             {
                 Clash("own", doc.Pr, doc.Pr, doc.Esd);
