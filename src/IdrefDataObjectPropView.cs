@@ -289,13 +289,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// <param name="iDiagLayer">The specified DiagLayer</param>
         private void ImportFromOwn(VDiagLayer iDiagLayer)
         {
-            // Shared data skips imports entirely, and the cast to VHierarchyElement below is only
-            // reached for the other layer kinds.
+            // Shared data skips imports entirely.
             if (!(iDiagLayer is VEcuSharedData))
             { 
-                if (((VHierarchyElement)iDiagLayer).HasEcuSharedDataLinkCollection())
+                if (iDiagLayer.HasEcuSharedDataLinkCollection())
                 { 
-                    foreach (VEcuSharedDataLink oEsdLink in ((VHierarchyElement)iDiagLayer).EcuSharedDataLinkCollection())
+                    foreach (VEcuSharedDataLink oEsdLink in iDiagLayer.EcuSharedDataLinkCollection())
                     { 
                         if (oEsdLink.HasEcuSharedData())
                         { 
@@ -388,7 +387,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             // The search covers every layer container under the shared root, not only the base
             // variant's own container. The cost grows with the total number of layers in the
             // document.
-            foreach (VDiagLayerContainer oDlContainer in ((VOdxElement)iBaseVariant).GetRootElement().DiagLayerContainerCollection())
+            foreach (VDiagLayerContainer oDlContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection())
             {
                 foreach (VDiagLayer oDl in oDlContainer.DiagLayerCollection())
                 {
@@ -429,7 +428,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             // The key is the element ID, despite the local name. An element with a null ID is
             // silently dropped, and a duplicate ID keeps the earlier element, so the order of Add
             // calls decides precedence.
-            string sShortName = ((VDopBase)iElementToAdd).GetId();
+            string sShortName = iElementToAdd.GetId();
             if (sShortName != null && !this.mCollection.ContainsKey(sShortName))
             {
                 this.mCollection.Add(sShortName, iElementToAdd);
@@ -444,7 +443,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Removal goes by ID, not by reference. This drops any element stored under the same
             // ID, even if it is a different instance.
-            string sShortName = ((VDopBase)iElementToRemove).GetId();
+            string sShortName = iElementToRemove.GetId();
             if (sShortName != null)
             {
                 this.mCollection.Remove(sShortName);

@@ -261,13 +261,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// <param name="iDiagLayer">The specified DiagLayer</param>
         private void ImportFromOwn(VDiagLayer iDiagLayer)
         {
-            // Shared data has no imports to follow, and the VHierarchyElement cast below is only
-            // reached for the other layer kinds.
+            // Shared data has no imports to follow.
             if (!(iDiagLayer is VEcuSharedData))
             { 
-                if (((VHierarchyElement)iDiagLayer).HasEcuSharedDataLinkCollection())
+                if (iDiagLayer.HasEcuSharedDataLinkCollection())
                 { 
-                    foreach (VEcuSharedDataLink oEsdLink in ((VHierarchyElement)iDiagLayer).EcuSharedDataLinkCollection())
+                    foreach (VEcuSharedDataLink oEsdLink in iDiagLayer.EcuSharedDataLinkCollection())
                     { 
                         if (oEsdLink.HasEcuSharedData())
                         { 
@@ -360,7 +359,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Every container under the root is scanned to find ECU variants whose resolved base
             // variant is this exact instance.
-            foreach (VDiagLayerContainer oDlContainer in ((VOdxElement)iBaseVariant).GetRootElement().DiagLayerContainerCollection())
+            foreach (VDiagLayerContainer oDlContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection())
             {
                 foreach (VDiagLayer oDl in oDlContainer.DiagLayerCollection())
                 {

@@ -154,7 +154,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
           {
             // The base variant is added before sibling ECU variants. On a duplicate ID, the base
             // variant's entry therefore hides an entry from a sibling.
-            VBaseVariant baseVariant = (baseVariantRef as VBaseVariantRef).GetBaseVariant();
+            VBaseVariant baseVariant = baseVariantRef.GetBaseVariant();
             InheritFromBaseVariant(baseVariant);
             InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
           }
@@ -341,10 +341,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
     #region GetEnumerator methods
 
     /// <summary>
-    /// Hides the base enumerator, so foreach over this type walks the dictionary. Through a base
-    /// reference, the base version runs instead.
+    /// Lets foreach over this type walk the dictionary.
     /// </summary>
-    public new IEnumerator<KeyValuePair<String, VEnvDataDesc>> GetEnumerator()
+    public IEnumerator<KeyValuePair<String, VEnvDataDesc>> GetEnumerator()
     {
       return mCollection.GetEnumerator();
     }

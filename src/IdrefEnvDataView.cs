@@ -151,7 +151,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
           {
             // The base variant goes in before the siblings. On a duplicate ID, the base variant's
             // entry therefore hides a sibling's entry.
-            VBaseVariant baseVariant = (baseVariantRef as VBaseVariantRef).GetBaseVariant();
+            VBaseVariant baseVariant = baseVariantRef.GetBaseVariant();
             InheritFromBaseVariant(baseVariant);
             InheritFromOtherEcuVariants(baseVariant, iEcuVariant);
           }
@@ -337,10 +337,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
     #region GetEnumerator methods
 
     /// <summary>
-    /// Hides the base enumerator. foreach on this type walks the dictionary, but calls through a
-    /// base reference do not.
+    /// Lets foreach on this type walk the dictionary.
     /// </summary>
-    public new IEnumerator<KeyValuePair<String, VEnvData>> GetEnumerator()
+    public IEnumerator<KeyValuePair<String, VEnvData>> GetEnumerator()
     {
       return mCollection.GetEnumerator();
     }

@@ -207,9 +207,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Shared data layers are skipped because their imports are not followed; each imported
             // layer contributes only its own responses, not its parents or its imports.
-            if (!(iDiagLayer is VEcuSharedData) && ((VHierarchyElement)iDiagLayer).HasEcuSharedDataLinkCollection())
+            if (!(iDiagLayer is VEcuSharedData) && iDiagLayer.HasEcuSharedDataLinkCollection())
             {
-                foreach (VEcuSharedDataLink lImportLink in ((VHierarchyElement)iDiagLayer).EcuSharedDataLinkCollection())
+                foreach (VEcuSharedDataLink lImportLink in iDiagLayer.EcuSharedDataLinkCollection())
                 {
                     if (lImportLink.HasEcuSharedData())
                     {
@@ -269,7 +269,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Scans every layer container under the root element, so the cost grows with the whole
             // document, not only with this variant's hierarchy.
-            foreach (VDiagLayerContainer lDiagLayerContainer in ((VOdxElement)iBaseVariant).GetRootElement().DiagLayerContainerCollection())
+            foreach (VDiagLayerContainer lDiagLayerContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection())
             {
                 foreach (VDiagLayer lDiagLayer in lDiagLayerContainer.DiagLayerCollection())
                 {
@@ -349,7 +349,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// </summary>
         public IEnumerator<KeyValuePair<string, VPosResponse>> GetEnumerator()
         {
-            return (IEnumerator<KeyValuePair<string, VPosResponse>>)mCollection.GetEnumerator();
+            return mCollection.GetEnumerator();
         }
     }
 }

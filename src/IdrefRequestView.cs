@@ -195,9 +195,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Shared data layers are skipped; each imported layer contributes only its own
             // requests, not its parents or imports.
-            if (!(iDiagLayer is VEcuSharedData) && ((VHierarchyElement)iDiagLayer).HasEcuSharedDataLinkCollection())
+            if (!(iDiagLayer is VEcuSharedData) && iDiagLayer.HasEcuSharedDataLinkCollection())
             {
-                foreach (VEcuSharedDataLink lImportLink in ((VHierarchyElement)iDiagLayer).EcuSharedDataLinkCollection())
+                foreach (VEcuSharedDataLink lImportLink in iDiagLayer.EcuSharedDataLinkCollection())
                 {
                     if (lImportLink.HasEcuSharedData())
                     {
@@ -252,7 +252,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         private void InheritFromOtherEcuVariants(VBaseVariant iBaseVariant, VEcuVariant iExceptEcuVariant)
         {
             // Scans all layer containers under the root element to find sibling ECU variants.
-            foreach (VDiagLayerContainer lDiagLayerContainer in ((VOdxElement)iBaseVariant).GetRootElement().DiagLayerContainerCollection())
+            foreach (VDiagLayerContainer lDiagLayerContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection())
             {
                 foreach (VDiagLayer lDiagLayer in lDiagLayerContainer.DiagLayerCollection())
                 {
@@ -327,7 +327,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         
         public IEnumerator<KeyValuePair<string, VRequest>> GetEnumerator()
         {
-            return (IEnumerator<KeyValuePair<string, VRequest>>)mCollection.GetEnumerator();
+            return mCollection.GetEnumerator();
         }
     }
 }

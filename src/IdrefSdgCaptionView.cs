@@ -138,7 +138,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 		/// <returns>enumerator for collection</returns>
 		public IEnumerator<KeyValuePair<string, VSdgCaption>> GetEnumerator()
 		{
-			return (IEnumerator < KeyValuePair<string, VSdgCaption> >)mCollection.GetEnumerator();
+			return mCollection.GetEnumerator();
 		}
 
 
