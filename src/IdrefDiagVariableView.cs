@@ -215,14 +215,13 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// </summary>
         private void ImportFromOwn(VDiagLayer iDiagLayer)
         {
-            VEcuSharedData impDl = iDiagLayer as VEcuSharedData;
-            if (impDl == null)
+            if (!(iDiagLayer is VEcuSharedData))
             {
-                if (iDiagLayer.HasEcuSharedDataLinkCollection() == true)
+                if (iDiagLayer.HasEcuSharedDataLinkCollection())
                 {
                     foreach (VEcuSharedDataLink sharedDataLink in iDiagLayer.EcuSharedDataLinkCollection())
                     {
-                        if (sharedDataLink.HasEcuSharedData() == true)
+                        if (sharedDataLink.HasEcuSharedData())
                         {
                             VEcuSharedData sharedData = sharedDataLink.GetEcuSharedData();
                             this.InheritFromOwnCollection(sharedData.DiagVariableProxyCollection());

@@ -16,8 +16,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
                 VBaseVariantRef baseVariantRef = parentRef as VBaseVariantRef;
                 if (baseVariantRef != null && baseVariantRef.HasBaseVariant())
                 {
-                    VBaseVariant baseVariant = baseVariantRef.GetBaseVariant();
-                    return baseVariant;
+                    return baseVariantRef.GetBaseVariant();
                 }
             }
             // Reached when there are no parent references or none resolves to a base variant.
