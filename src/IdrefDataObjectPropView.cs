@@ -425,13 +425,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// <param name="iElementToAdd">The element to be added of type VDataObjectProp</param>
         public void Add(VDataObjectProp iElementToAdd)
         {
-            // The key is the element ID, despite the local name. An element with a null ID is
-            // silently dropped, and a duplicate ID keeps the earlier element, so the order of Add
-            // calls decides precedence.
-            string sShortName = iElementToAdd.GetId();
-            if (sShortName != null && !this.mCollection.ContainsKey(sShortName))
+            // The key is the element ID. An element with a null ID is silently dropped, and a
+            // duplicate ID keeps the earlier element, so the order of Add calls decides precedence.
+            string sId = iElementToAdd.GetId();
+            if (sId != null && !this.mCollection.ContainsKey(sId))
             {
-                this.mCollection.Add(sShortName, iElementToAdd);
+                this.mCollection.Add(sId, iElementToAdd);
             }
         }
 
@@ -443,10 +442,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Removal goes by ID, not by reference. This drops any element stored under the same
             // ID, even if it is a different instance.
-            string sShortName = iElementToRemove.GetId();
-            if (sShortName != null)
+            string sId = iElementToRemove.GetId();
+            if (sId != null)
             {
-                this.mCollection.Remove(sShortName);
+                this.mCollection.Remove(sId);
             }
         }
 

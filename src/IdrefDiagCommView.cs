@@ -396,10 +396,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // An element with a null ID is ignored, and a repeated ID keeps the earlier element.
             // Together these give the precedence order the constructors rely on.
-            string sShortName = iElementToAdd.GetId();
-            if (sShortName != null && !this.mCollection.ContainsKey(sShortName))
+            string sId = iElementToAdd.GetId();
+            if (sId != null && !this.mCollection.ContainsKey(sId))
             {
-                this.mCollection.Add(sShortName, iElementToAdd);
+                this.mCollection.Add(sId, iElementToAdd);
             }
         }
 
@@ -411,10 +411,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         {
             // Removal is by ID, so it also drops a different instance that shares this element's
             // ID.
-            string sShortName = iElementToRemove.GetId();
-            if (sShortName != null)
+            string sId = iElementToRemove.GetId();
+            if (sId != null)
             {
-                this.mCollection.Remove(sShortName);
+                this.mCollection.Remove(sId);
             }
         }
 

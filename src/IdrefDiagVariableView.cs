@@ -359,12 +359,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// The lookup key is the variable ID from GetId. A null argument returns null instead of
         /// throwing.
         /// </summary>
-        public VDiagVariable Find(string iShortname)
+        public VDiagVariable Find(string iId)
         {
-            if ((iShortname != null) &&
-                mCollection.ContainsKey(iShortname))
+            if ((iId != null) &&
+                mCollection.ContainsKey(iId))
             {
-                return mCollection[iShortname];
+                return mCollection[iId];
             }
 
             return null;

@@ -269,13 +269,13 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         /// </summary>
         /// <param name="iElementToAdd"></param>        
         public void Add(VUnit iElementToAdd) {
-            string shortname = iElementToAdd.GetId();
+            string id = iElementToAdd.GetId();
             // A unit with a null ID is ignored rather than stored.
-            if (shortname != null) {
+            if (id != null) {
                 // Duplicates are silently ignored, which is what gives earlier sources priority
                 // over later ones.
-                if (!mCollection.ContainsKey(shortname)) {
-                    mCollection.Add(shortname, iElementToAdd);
+                if (!mCollection.ContainsKey(id)) {
+                    mCollection.Add(id, iElementToAdd);
                 }
             }
         }
@@ -285,11 +285,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         /// </summary>
         /// <param name="iElementToRemove"></param>
         public void Remove(VUnit iElementToRemove) {
-            string shortname = iElementToRemove.GetId();
-            if (shortname != null) {
+            string id = iElementToRemove.GetId();
+            if (id != null) {
                 // Removes whatever is stored under this unit's ID, even if that is a different
                 // unit with the same ID.
-                mCollection.Remove(shortname);
+                mCollection.Remove(id);
             }
         }
 

@@ -248,11 +248,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         /// </summary>
         /// <param name="iElementToAdd"></param>        
         public void Add(VVariableGroup iElementToAdd) {
-            string shortname = iElementToAdd.GetId();
+            string id = iElementToAdd.GetId();
             // A group with a null ID is ignored; a repeated ID keeps the group stored first.
-            if (shortname != null) {
-                if (!mCollection.ContainsKey(shortname)) {
-                    mCollection.Add(shortname, iElementToAdd);
+            if (id != null) {
+                if (!mCollection.ContainsKey(id)) {
+                    mCollection.Add(id, iElementToAdd);
                 }
             }
         }
@@ -262,10 +262,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         /// </summary>
         /// <param name="iElementToRemove"></param>
         public void Remove(VVariableGroup iElementToRemove) {
-            string shortname = iElementToRemove.GetId();
-            if (shortname != null) {
+            string id = iElementToRemove.GetId();
+            if (id != null) {
                 // Removes whatever is stored under this ID, not necessarily the same instance.
-                mCollection.Remove(shortname);
+                mCollection.Remove(id);
             }
         }
 
@@ -287,12 +287,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         /// <summary>
         /// Tries to find the specified element
         /// </summary>
-        /// <param name="iShortname"></param>
+        /// <param name="iId"></param>
         /// <returns></returns>
-        public VVariableGroup Find(string iShortname) {
-            // A null or unknown short name returns null rather than throwing.
-            if ((iShortname != null) && (mCollection.ContainsKey(iShortname))) {
-                return mCollection[iShortname];
+        public VVariableGroup Find(string iId) {
+            // A null or unknown ID returns null rather than throwing.
+            if ((iId != null) && (mCollection.ContainsKey(iId))) {
+                return mCollection[iId];
             } else {
                 return null;
             }
