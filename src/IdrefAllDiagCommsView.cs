@@ -14,14 +14,14 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		/// <param name="iOdx">The O D X.</param>
+		/// <param name="iOdx">The ODX document.</param>
 		public IdrefAllDiagCommsView( VOdx iOdx )
 		{
 			mCollection = new Dictionary<string, VDiagComm >();
 
-			foreach( VDiagLayerContainer containers in iOdx.DiagLayerContainerCollection() )
+			foreach( VDiagLayerContainer container in iOdx.DiagLayerContainerCollection() )
 			{
-				foreach( VDiagLayer layer in containers.DiagLayerCollection() )
+				foreach( VDiagLayer layer in container.DiagLayerCollection() )
 				{
 					InheritFromOwn( layer );
 				}

@@ -269,30 +269,30 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 
 		void InheritFromProtocol( VProtocol iProtocol )
 		{
-			IdrefBasicStructureView iusView = new IdrefBasicStructureView( iProtocol, false );
+			IdrefBasicStructureView basicStructureView = new IdrefBasicStructureView( iProtocol, false );
 
-			InheritDops( iusView );
+			InheritDops( basicStructureView );
 		}
 
 		void InheritFromEcuSharedData(VEcuSharedData iEcuSharedData )
 		{
-			IdrefBasicStructureView iusView = new IdrefBasicStructureView(iEcuSharedData, false);
+			IdrefBasicStructureView basicStructureView = new IdrefBasicStructureView(iEcuSharedData, false);
 
-			InheritDops( iusView );
+			InheritDops( basicStructureView );
 		}
 
 		void InheritFromFunctionalGroup( VFunctionalGroup iFunctionalGroup )
 		{
-			IdrefBasicStructureView iusView = new IdrefBasicStructureView( iFunctionalGroup, false );
+			IdrefBasicStructureView basicStructureView = new IdrefBasicStructureView( iFunctionalGroup, false );
 
-			InheritDops( iusView );
+			InheritDops( basicStructureView );
 		}
 
 		void InheritFromBaseVariant( VBaseVariant iBaseVariant )
 		{
-			IdrefBasicStructureView iusView = new IdrefBasicStructureView( iBaseVariant, false );
+			IdrefBasicStructureView basicStructureView = new IdrefBasicStructureView( iBaseVariant, false );
 
-			InheritDops( iusView );
+			InheritDops( basicStructureView );
 		}
 
 		/// <summary>

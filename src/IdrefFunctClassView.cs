@@ -334,22 +334,22 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 		private void InheritFromProtocol(VProtocol iProtocol)
 		{
 			IdrefFunctClassView funcClassView = new IdrefFunctClassView(iProtocol, false);
-			InheritFunctClasss(funcClassView);
+			InheritFunctClasses(funcClassView);
 		}
 		private void InheritFromEcuSharedData(VEcuSharedData iEcuSharedData)
 		{
 			IdrefFunctClassView funcClassView = new IdrefFunctClassView(iEcuSharedData, false);
-			InheritFunctClasss(funcClassView);
+			InheritFunctClasses(funcClassView);
 		}
 		private void InheritFromFunctionalGroup(VFunctionalGroup iFunctionalGroup)
 		{
 			IdrefFunctClassView funcClassView = new IdrefFunctClassView(iFunctionalGroup, false);
-			InheritFunctClasss(funcClassView);
+			InheritFunctClasses(funcClassView);
 		}
 		private void InheritFromBaseVariant(VBaseVariant iBaseVariant)
 		{
 			IdrefFunctClassView funcClassView = new IdrefFunctClassView(iBaseVariant, false);
-			InheritFunctClasss(funcClassView);
+			InheritFunctClasses(funcClassView);
 		}
 		/// <summary>
 		/// Scans every layer container under the root element and takes each ECU-VARIANT whose base
@@ -375,7 +375,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 		/// Goes through Add, so IDs already present are kept and the incoming elements with those
 		/// IDs are dropped.
 		/// </summary>
-		private void InheritFunctClasss(IdrefFunctClassView iFunctClassView)
+		private void InheritFunctClasses(IdrefFunctClassView iFunctClassView)
 		{
 			foreach (KeyValuePair<string, VFunctClass> item in iFunctClassView)
 			{

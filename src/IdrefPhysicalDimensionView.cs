@@ -367,9 +367,9 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
 		/// <summary>
 		/// Merges another view into this one. IDs already present keep their current entry.
 		/// </summary>
-		private void InheritPhysicalDimensions( IdrefPhysicalDimensionView iDataObjectPropView )
+		private void InheritPhysicalDimensions( IdrefPhysicalDimensionView iPhysicalDimensionView )
 		{
-			using( IEnumerator<KeyValuePair<string, VPhysicalDimension>> iter = iDataObjectPropView.GetEnumerator() )
+			using( IEnumerator<KeyValuePair<string, VPhysicalDimension>> iter = iPhysicalDimensionView.GetEnumerator() )
 			{
 				while( iter.MoveNext() )
 				{

@@ -342,7 +342,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             // inherited rows come in, but the shared data the parent imports through links does
             // not.
             IdrefTableRowView lView = new IdrefTableRowView(iProtocol, false);
-            InheritTables(lView);
+            InheritTableRows(lView);
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
             // Built without imports. For shared data this only skips the check in ImportFromOwn,
             // because that method never imports into ECU-SHARED-DATA.
             IdrefTableRowView lView = new IdrefTableRowView(iEcuSharedData, false);
-            InheritTables(lView);
+            InheritTableRows(lView);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         private void InheritFromFunctionalGroup(VFunctionalGroup iFunctionalGroup)
         {
             IdrefTableRowView lView = new IdrefTableRowView(iFunctionalGroup, false);
-            InheritTables(lView);
+            InheritTableRows(lView);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         private void InheritFromBaseVariant(VBaseVariant iBaseVariant)
         {
             IdrefTableRowView lView = new IdrefTableRowView(iBaseVariant, false);
-            InheritTables(lView);
+            InheritTableRows(lView);
         }
 
         /// <summary>
@@ -406,10 +406,10 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         }
 
         /// <summary>
-        /// Adds tables of the given <see cref="IdrefTableRowView"/> to the table list of this object.
+        /// Adds rows of the given <see cref="IdrefTableRowView"/> to the row list of this object.
         /// </summary>
-        /// <param name="iTableRowView">The <see cref="IdrefTableRowView"/> to add tables from.</param>
-        private void InheritTables(IdrefTableRowView iTableRowView)
+        /// <param name="iTableRowView">The <see cref="IdrefTableRowView"/> to add rows from.</param>
+        private void InheritTableRows(IdrefTableRowView iTableRowView)
         {
             // Goes through Add again, so rows already collected by this view keep priority over
             // rows of the parent view.
@@ -499,7 +499,7 @@ namespace Vector.ODXStudio.ODXLinkTargetViews
         /// <returns>An enumerator for the collection</returns>
         public IEnumerator<KeyValuePair<String, VTableRow>> GetEnumerator()
         {
-            // A public GetEnumerator is enough for foreach to work, which InheritTables relies on.
+            // A public GetEnumerator is enough for foreach to work, which InheritTableRows relies on.
             // The class does not implement IEnumerable, and Dictionary enumeration order is not
             // guaranteed.
             return mCollection.GetEnumerator();

@@ -196,12 +196,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
             // Shared data layers are skipped, so their links to other shared data are not
             // followed.
             if (!(iDiagLayer is VEcuSharedData) && iDiagLayer.HasEcuSharedDataLinkCollection()) {
-                foreach (VEcuSharedDataLink eslLc in iDiagLayer.EcuSharedDataLinkCollection()) {
-                    if (eslLc.HasEcuSharedData()) {
-                        VEcuSharedData tesd = eslLc.GetEcuSharedData();
+                foreach (VEcuSharedDataLink ecuSharedDataLink in iDiagLayer.EcuSharedDataLinkCollection()) {
+                    if (ecuSharedDataLink.HasEcuSharedData()) {
+                        VEcuSharedData ecuSharedData = ecuSharedDataLink.GetEcuSharedData();
                         // Only the linked layer's own units are taken, not what it inherits or
                         // imports itself, so imports never chain.
-                        InheritFromOwn(tesd);
+                        InheritFromOwn(ecuSharedData);
                     }
                 }
             }
@@ -220,45 +220,45 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         private void InheritFromProtocol(VProtocol iProtocol) {
             // Parent views are built without imports, so a parent's linked shared data does not
             // reach this view.
-            IdrefUnitView idoprv = new IdrefUnitView(iProtocol, false);
-            InheritUnits(idoprv);
+            IdrefUnitView unitView = new IdrefUnitView(iProtocol, false);
+            InheritUnits(unitView);
         }
 
         private void InheritFromEcuSharedData(VEcuSharedData iEcuSharedData) {
-            IdrefUnitView idoprv = new IdrefUnitView(iEcuSharedData, false);
-            InheritUnits(idoprv);
+            IdrefUnitView unitView = new IdrefUnitView(iEcuSharedData, false);
+            InheritUnits(unitView);
         }
 
         private void InheritFromFunctionalGroup(VFunctionalGroup iFunctionalGroup) {
-            IdrefUnitView idoprv = new IdrefUnitView(iFunctionalGroup, false);
-            InheritUnits(idoprv);
+            IdrefUnitView unitView = new IdrefUnitView(iFunctionalGroup, false);
+            InheritUnits(unitView);
         }
 
         private void InheritFromBaseVariant(VBaseVariant iBaseVariant) {
-            IdrefUnitView idoprv = new IdrefUnitView(iBaseVariant, false);
-            InheritUnits(idoprv);
+            IdrefUnitView unitView = new IdrefUnitView(iBaseVariant, false);
+            InheritUnits(unitView);
         }
 
         private void InheritFromOtherEcuVariants(VBaseVariant iBaseVariant, VEcuVariant iExceptEcuVariant) {
             // Scans every ECU variant in all containers of the root element, so the cost grows
             // with the whole document, not just this parent.
-            foreach (VDiagLayerContainer tdlyrCntr in iBaseVariant.GetRootElement().DiagLayerContainerCollection()) {
-                foreach (VDiagLayer tdlyr in tdlyrCntr.DiagLayerCollection()) {
-                    VEcuVariant tempEcuVariant = tdlyr as VEcuVariant;
+            foreach (VDiagLayerContainer diagLayerContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection()) {
+                foreach (VDiagLayer diagLayer in diagLayerContainer.DiagLayerCollection()) {
+                    VEcuVariant ecuVariant = diagLayer as VEcuVariant;
                     // The variant being built is excluded by reference so its own units are not
                     // read twice.
-                    if (tempEcuVariant != null && tempEcuVariant != iExceptEcuVariant) {
-                        if (ViewHelper.GetBaseVariantForEcuVariant(tempEcuVariant) == iBaseVariant) {
+                    if (ecuVariant != null && ecuVariant != iExceptEcuVariant) {
+                        if (ViewHelper.GetBaseVariantForEcuVariant(ecuVariant) == iBaseVariant) {
                             // Only the sibling's own units are taken, not what it inherits.
-                            InheritFromOwn(tempEcuVariant);
+                            InheritFromOwn(ecuVariant);
                         }
                     }
                 }
             }
         }
 
-        private void InheritUnits(IdrefUnitView iDataObjectPropView) {
-            foreach (KeyValuePair<string, VUnit> i in iDataObjectPropView) {
+        private void InheritUnits(IdrefUnitView iUnitView) {
+            foreach (KeyValuePair<string, VUnit> i in iUnitView) {
                 Add(i.Value);
             }
         }

@@ -175,11 +175,11 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
 
         private void ImportFromOwn(VDiagLayer iDiagLayer) {
             if (!(iDiagLayer is VEcuSharedData) && iDiagLayer.HasEcuSharedDataLinkCollection()) {
-                foreach (VEcuSharedDataLink eslLc in iDiagLayer.EcuSharedDataLinkCollection()) {
-                    if (eslLc.HasEcuSharedData()) {
-                        VEcuSharedData tesd = eslLc.GetEcuSharedData();
+                foreach (VEcuSharedDataLink ecuSharedDataLink in iDiagLayer.EcuSharedDataLinkCollection()) {
+                    if (ecuSharedDataLink.HasEcuSharedData()) {
+                        VEcuSharedData ecuSharedData = ecuSharedDataLink.GetEcuSharedData();
                         // Only the linked layer's own groups are taken, not what it inherits.
-                        InheritFromOwnCollection(tesd.VariableGroupCollection());
+                        InheritFromOwnCollection(ecuSharedData.VariableGroupCollection());
                     }
                 }
             }
@@ -201,36 +201,36 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
         private void InheritFromProtocol(VProtocol iProtocol) {
             // Unlike the unit view, parent views here are built with imports, so a parent's linked
             // shared data also reaches this view.
-            IdrefVariableGroupView idoprv = new IdrefVariableGroupView(iProtocol);
-            InheritVariableGroups(idoprv);
+            IdrefVariableGroupView variableGroupView = new IdrefVariableGroupView(iProtocol);
+            InheritVariableGroups(variableGroupView);
         }
 
         private void InheritFromEcuSharedData(VEcuSharedData iEcuSharedData) {
-            IdrefVariableGroupView idoprv = new IdrefVariableGroupView(iEcuSharedData);
-            InheritVariableGroups(idoprv);
+            IdrefVariableGroupView variableGroupView = new IdrefVariableGroupView(iEcuSharedData);
+            InheritVariableGroups(variableGroupView);
         }
 
         private void InheritFromFunctionalGroup(VFunctionalGroup iFunctionalGroup) {
-            IdrefVariableGroupView idoprv = new IdrefVariableGroupView(iFunctionalGroup);
-            InheritVariableGroups(idoprv);
+            IdrefVariableGroupView variableGroupView = new IdrefVariableGroupView(iFunctionalGroup);
+            InheritVariableGroups(variableGroupView);
         }
 
         private void InheritFromBaseVariant(VBaseVariant iBaseVariant) {
-            IdrefVariableGroupView idoprv = new IdrefVariableGroupView(iBaseVariant);
-            InheritVariableGroups(idoprv);
+            IdrefVariableGroupView variableGroupView = new IdrefVariableGroupView(iBaseVariant);
+            InheritVariableGroups(variableGroupView);
         }
 
         private void InheritFromOtherEcuVariants(VBaseVariant iBaseVariant, VEcuVariant iExceptEcuVariant) {
             // Walks every ECU variant in the root element, so the cost grows with the document
             // size.
-            foreach (VDiagLayerContainer tdlyrCntr in iBaseVariant.GetRootElement().DiagLayerContainerCollection()) {
-                foreach (VDiagLayer tdlyr in tdlyrCntr.DiagLayerCollection()) {
-                    VEcuVariant tempEcuVariant = tdlyr as VEcuVariant;
+            foreach (VDiagLayerContainer diagLayerContainer in iBaseVariant.GetRootElement().DiagLayerContainerCollection()) {
+                foreach (VDiagLayer diagLayer in diagLayerContainer.DiagLayerCollection()) {
+                    VEcuVariant ecuVariant = diagLayer as VEcuVariant;
                     // The variant being built is excluded by reference so its groups are not added
                     // twice.
-                    if (tempEcuVariant != null && tempEcuVariant != iExceptEcuVariant) {
-                        if (ViewHelper.GetBaseVariantForEcuVariant(tempEcuVariant) == iBaseVariant) {
-                            InheritFromOwnCollection(tempEcuVariant.VariableGroupCollection());
+                    if (ecuVariant != null && ecuVariant != iExceptEcuVariant) {
+                        if (ViewHelper.GetBaseVariantForEcuVariant(ecuVariant) == iBaseVariant) {
+                            InheritFromOwnCollection(ecuVariant.VariableGroupCollection());
                         }
                     }
                 }
