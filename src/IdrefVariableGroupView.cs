@@ -166,12 +166,12 @@ namespace Vector.ODXStudio.ODXLinkTargetViews {
                 foreach (VParentRef p in pc) {
                     VEcuSharedDataRef esdr = p as VEcuSharedDataRef;
                     if (esdr != null && esdr.HasEcuSharedData()) {
-                            InheritFromEcuSharedData(esdr.GetEcuSharedData());
-                        }
-                    }                
+                        InheritFromEcuSharedData(esdr.GetEcuSharedData());
+                    }
                 }
-            if (iAddImportObjects) ImportFromOwn(iEcuVariant);
             }
+            if (iAddImportObjects) ImportFromOwn(iEcuVariant);
+        }
 
         private void ImportFromOwn(VDiagLayer iDiagLayer) {
             if (!(iDiagLayer is VEcuSharedData) && iDiagLayer.HasEcuSharedDataLinkCollection()) {
