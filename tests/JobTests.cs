@@ -12,7 +12,7 @@ namespace ODXLinkTargetViews.Tests
     public class JobTests
     {
         [Fact]
-        public void Job01_DataPoolOfEveryLayerKind()
+        public void DataPoolOfEveryLayerKind()
         {
             var doc = new Doc();
             foreach (VDiagLayer layer in doc.Layers)
@@ -27,7 +27,7 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job02_DataObjectProps()
+        public void DataObjectProps()
         {
             Kind.All["DataObjectProp"].SeenFromEveryLayer(l => Doc.Dop(l, new VStructure(l.GetId() + ".s", "S")));
 
@@ -38,7 +38,7 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job03_DopsOfEveryKind()
+        public void DopsOfEveryKind()
         {
             Kind.All["DopBase"].SeenFromEveryLayer(l =>
             {
@@ -56,13 +56,13 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job04_DtcDops()
+        public void DtcDops()
         {
             Kind.All["DtcDop"].SeenFromEveryLayer(l => Doc.Dop(l, new VDataObjectProp(l.GetId() + ".d", "D")));
         }
 
         [Fact]
-        public void Job05_BasicStructures()
+        public void BasicStructures()
         {
             Kind.All["BasicStructure"].SeenFromEveryLayer(l =>
             {
@@ -72,31 +72,31 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job06_EnvData()
+        public void EnvData()
         {
             Kind.All["EnvData"].SeenFromEveryLayer(l => Doc.Dop(l, new VStructure(l.GetId() + ".s", "S")));
         }
 
         [Fact]
-        public void Job07_EnvDataDescs()
+        public void EnvDataDescs()
         {
             Kind.All["EnvDataDesc"].SeenFromEveryLayer(l => Doc.Dop(l, new VEnvData(l.GetId() + ".e", "E")));
         }
 
         [Fact]
-        public void Job08_Tables()
+        public void Tables()
         {
             Kind.All["Table"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job09_TableRows()
+        public void TableRows()
         {
             Kind.All["TableRow"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job10_Units()
+        public void Units()
         {
             Kind.All["Unit"].SeenFromEveryLayer();
 
@@ -108,7 +108,7 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job11_PhysicalDimensions()
+        public void PhysicalDimensions()
         {
             Kind.All["PhysicalDimension"].SeenFromEveryLayer();
 
@@ -120,13 +120,13 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job12_DiagServicesAndSingleEcuJobs()
+        public void DiagServicesAndSingleEcuJobs()
         {
             Kind.All["DiagComm"].SeenFromEveryLayer(l => l.DiagCommProxyCollection().Add(new VSingleEcuJob(l.GetId() + ".job", "J")), "job");
         }
 
         [Fact]
-        public void Job13_DiagCommsOfEveryLayerOfADocument()
+        public void DiagCommsOfEveryLayerOfADocument()
         {
             var doc = new Doc();
             foreach (VDiagLayer layer in doc.Layers)
@@ -143,43 +143,43 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job14_Requests()
+        public void Requests()
         {
             Kind.All["Request"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job15_PosResponses()
+        public void PosResponses()
         {
             Kind.All["PosResponse"].SeenFromEveryLayer(l => l.ResponseCollection().Add(new VNegResponse(l.GetId() + ".neg", "N")));
         }
 
         [Fact]
-        public void Job16_NegResponses()
+        public void NegResponses()
         {
             Kind.All["NegResponse"].SeenFromEveryLayer(l => l.ResponseCollection().Add(new VPosResponse(l.GetId() + ".pos", "P")));
         }
 
         [Fact]
-        public void Job17_FunctClasses()
+        public void FunctClasses()
         {
             Kind.All["FunctClass"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job18_DiagVariables()
+        public void DiagVariables()
         {
             Kind.All["DiagVariable"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job19_VariableGroups()
+        public void VariableGroups()
         {
             Kind.All["VariableGroup"].SeenFromEveryLayer();
         }
 
         [Fact]
-        public void Job20_SdgCaptions()
+        public void SdgCaptions()
         {
             var doc = new Doc();
             VDataObjectProp dop = null;
@@ -198,7 +198,7 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job21_ComparamsOfALayer()
+        public void ComparamsOfALayer()
         {
             var doc = new ComparamDoc();
             ValidComparamsAndRefsView view = new OpBuildValidComparamsAndRefsView().CreateComparamsAndRefsView(doc.Bv);
@@ -210,7 +210,7 @@ namespace ODXLinkTargetViews.Tests
         }
 
         [Fact]
-        public void Job22_ComparamsOfALogicalLink()
+        public void ComparamsOfALogicalLink()
         {
             var doc = new ComparamDoc();
             VLinkComparamRef linkRef = doc.Link("LL", "PR", null, "BV", "CP3");
